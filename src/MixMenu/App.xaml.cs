@@ -1,0 +1,11 @@
+using System.Windows;
+
+namespace MixMenu
+{
+    public partial class App : Application
+    {
+        public App()
+        {
+        }
+    }
+}
