@@ -12,7 +12,7 @@ namespace MixRaku
             DateTime now = DateTime.Now;
             string fName = Path.GetDirectoryName(Environment.GetCommandLineArgs()[0]) + "\\" + now.ToString("yyyyMM") + ".log";
             StreamWriter writer = new StreamWriter(fName, true, Encoding.GetEncoding("shift_jis"));
-            writer.Write(now + "," + data);
+            writer.WriteLine(now + "," + data);
             writer.Close();
         }
 
