@@ -238,6 +238,14 @@ namespace MixRaku
 				// be edited.
 				XmlNode xUrl = FindMemberNode(member.Id);
 
+				// 他のメンバーと同一のＩＤへの変更は登録と同じく受け付けない
+				XmlNode xSame = FindMemberNode(TxtID.Text);
+				if(xSame != null && xSame != xUrl)
+				{
+					MessageBox.Show("同一のＩＤは登録できません。");
+					return;
+				}
+
 				xUrl.SelectSingleNode("Name").InnerText	= TxtName.Text;
 				xUrl.SelectSingleNode("Id").InnerText	= TxtID.Text;
 				xUrl.SelectSingleNode("Adrs").InnerText	= TxtAdrs.Text;

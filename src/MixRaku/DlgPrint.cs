@@ -99,10 +99,11 @@ namespace MixRaku
             }
 
             // Reading the file back shows the paginated fixed pages rather than the live flow
-            // document.
+            // document. The viewer loads pages from it lazily, so it stays open until the window
+            // closes.
             XpsDocument xpsDoc2 = new XpsDocument(@"test.xps", System.IO.FileAccess.Read);
             this.documentViewer.Document = xpsDoc2.GetFixedDocumentSequence();
-            xpsDoc2.Close();
+            this.Closed += (s, e) => xpsDoc2.Close();
 
         }
 

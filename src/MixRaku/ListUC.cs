@@ -125,12 +125,11 @@ namespace MixRaku
             // 文字コードを指定して文字列をバイト型配列に格納
             Encoding enc = Encoding.ASCII;
 
-            // Values are joined without URL encoding, and ASCII turns other characters into '?'.
-            // Credentials must therefore be plain ASCII with no '&' or '='.
+            // Values are URL-encoded as UTF-8, so the body itself is plain ASCII.
             string sendString = string.Join("&", new string[] { 
 				"next_url=/home.pl",
-				"email=" + sId,
-				"password=" + sPass
+				"email=" + Uri.EscapeDataString(sId),
+				"password=" + Uri.EscapeDataString(sPass)
             });
 
             byte[] postDate = enc.GetBytes(sendString);
@@ -168,8 +167,9 @@ namespace MixRaku
                 {
                     using (StreamReader sr = new StreamReader(stream, Encoding.GetEncoding("utf-8")))
                     {
+                       string sXml = sr.ReadToEnd();
                        StreamWriter sw = new StreamWriter("mymix.xml",false, Encoding.GetEncoding("utf-8"));
-                       sw.Write(sr.ReadToEnd());
+                       sw.Write(sXml);
                        sw.Close();
                        
                     }
@@ -198,8 +198,8 @@ namespace MixRaku
 
             string sendString = string.Join("&", new string[] { 
 				"next_url=/home.pl",
-				"email=" + sId,
-				"password=" + sPass
+				"email=" + Uri.EscapeDataString(sId),
+				"password=" + Uri.EscapeDataString(sPass)
             });
 
             byte[] postDate = enc.GetBytes(sendString);
@@ -235,8 +235,9 @@ namespace MixRaku
                 {
                     using (StreamReader sr = new StreamReader(stream, Encoding.GetEncoding("utf-8")))
                     {
+                        string sXml = sr.ReadToEnd();
                         StreamWriter sw = new StreamWriter("mylog.xml", false, Encoding.GetEncoding("utf-8"));
-                        sw.Write(sr.ReadToEnd());
+                        sw.Write(sXml);
                         sw.Close();
 
                     }
@@ -267,8 +268,8 @@ namespace MixRaku
 
             string sendString = string.Join("&", new string[] { 
 				"next_url=/home.pl",
-				"email=" + sId,
-				"password=" + sPass
+				"email=" + Uri.EscapeDataString(sId),
+				"password=" + Uri.EscapeDataString(sPass)
             });
 
             byte[] postDate = enc.GetBytes(sendString);
